@@ -89,6 +89,7 @@ namespace Jalnora.Security.API {
             {
                ExecuteReorganization();
             }
+            cleanup();
       }
 
       private void FirstActions( )

@@ -9,6 +9,12 @@ namespace Jalnora.Security.API {
   /// </summary>
   public class roleappprmloadredundancy__default: GeneXus.Data.NTier.DataStoreHelperBase, GeneXus.Data.NTier.IDataStoreHelper
   {
+    public GeneXus.Data.NTier.ADO.CursorDef[] getCursors( )
+    {
+      cursorDefinitions();
+      return def;
+    }
+
     private static GeneXus.Data.NTier.ADO.CursorDef[] def;
     private void cursorDefinitions()
     {

@@ -13,6 +13,12 @@ namespace Jalnora.Security.API {
 /// </summary>
 public class userappprmloadredundancy__default : DataStoreHelperBase, IDataStoreHelper
 {
+   public CursorDef[] getCursors( )
+   {
+      cursorDefinitions();
+      return def;
+   }
+
    private static CursorDef[] def;
    private void cursorDefinitions( )
    {
