@@ -21,8 +21,8 @@ namespace Jalnora.Security.API.Tests
 
       internal static string Run( string file, string args, out int exitCode )
       {
-         using Process process = Process.Start(new ProcessStartInfo(file, args) { RedirectStandardOutput = true });
-         string output = process.StandardOutput.ReadToEnd();
+         using Process process = Process.Start(new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true });
+         string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
          process.WaitForExit();
          exitCode = process.ExitCode;
          return output;
