@@ -28,11 +28,12 @@ namespace Jalnora.Security.API.Tests
          return output;
       }
 
-      internal static void Reset( string sql = "SELECT 1 FROM DUAL" )
+      internal static void Reset( string setup = null )
       {
          Run(Path.Combine(Root, "stubs/oracle/start"), "", out int exitCode);
          Assert.Equal(0, exitCode);
-         Query(sql);
+         if ( setup != null )
+            Query(setup);
       }
 
       internal static object Query( string sql, string table = "" )
