@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using GeneXus.Configuration;
 using MySqlConnector;
 using Xunit;
@@ -42,13 +41,12 @@ namespace Jalnora.Security.API.Tests
       public void ALockedRowFailsTheSyncAtOnce( )
       {
          string before = Names("RoleAppPrm", "RoleId");
-         using MySqlConnection connection = new MySqlConnection("Server=127.0.0.1;Port=3307;Database=gam;User Id=gam;Password=gam");
+         using MySqlConnection connection = new MySqlConnection(Gam);
          connection.Open();
          using MySqlTransaction transaction = connection.BeginTransaction();
          new MySqlCommand("SELECT AppPrmName FROM RoleAppPrm WHERE RoleId = 11 FOR UPDATE", connection, transaction).ExecuteScalar();
-         string example = AppContext.BaseDirectory.Replace(Path.Combine(Root, "tests"), Path.Combine(Root, "examples/loadredundancy"));
          Stopwatch watch = Stopwatch.StartNew();
-         string output = Run("dotnet", Path.Combine(example, "loadredundancy.dll"), out int exitCode);
+         string output = RunProgram("examples/loadredundancy", "loadredundancy.dll", "", out int exitCode);
          Assert.True(watch.Elapsed.TotalSeconds < 20);
          Assert.NotEqual(0, exitCode);
          Assert.Contains("Lock wait timeout exceeded", output);

@@ -11,6 +11,7 @@ namespace Jalnora.Security.API.Tests
    // Each test resets the stand-in database, then runs the program as a user starts it.
    public class ReorganizationTests
    {
+      internal const string Gam = "Server=127.0.0.1;Port=3307;Database=gam;User Id=gam;Password=gam";
       internal static string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
 
       const string Counts = "Repository: 2 rows\nSession: 3 rows\nSecurityPolicy: 1 rows\nSessionHistory: 4 rows\nUser: 3 rows\nEventSuscription: 2 rows\n";
@@ -38,7 +39,7 @@ namespace Jalnora.Security.API.Tests
 
       internal static object Query( string sql, string table = "" )
       {
-         using MySqlConnection connection = new MySqlConnection("Server=127.0.0.1;Port=3307;Database=gam;User Id=gam;Password=gam");
+         using MySqlConnection connection = new MySqlConnection(Gam);
          connection.Open();
          MySqlCommand command = new MySqlCommand(sql, connection);
          command.Parameters.AddWithValue("@table", table);
@@ -56,10 +57,16 @@ namespace Jalnora.Security.API.Tests
             "FROM information_schema.STATISTICS WHERE TABLE_SCHEMA = 'gam' AND TABLE_NAME = @table GROUP BY INDEX_NAME) x", table) as string;
       }
 
+      // Runs a program of this project from its build folder, as built beside the tests.
+      internal static string RunProgram( string folder, string dll, string options, out int exitCode )
+      {
+         string program = AppContext.BaseDirectory.Replace(Path.Combine(Root, "tests"), Path.Combine(Root, folder));
+         return Run("dotnet", Path.Combine(program, dll) + " " + options, out exitCode);
+      }
+
       static string Reorganize( string options, out int exitCode )
       {
-         string program = AppContext.BaseDirectory.Replace(Path.Combine(Root, "tests"), Path.Combine(Root, "src"));
-         return Run("dotnet", Path.Combine(program, "reorganization.dll") + " " + options, out exitCode);
+         return RunProgram("src", "reorganization.dll", options, out exitCode);
       }
 
       [Fact]
