@@ -21,13 +21,12 @@ namespace Jalnora.Security.API {
       // The array is static and built once, then shared by every instance of this helper.
       if ( def == null )
       {
-         Object[] parmsArray = new Object[] {};
-         Object[] parmsarray_ROLEAPPPRM2 ;
+         Object[] prmROLEAPPPRM2 = new Object[] {};
          // The select locks T1.AppPrmName with NOWAIT, so a row already locked elsewhere fails at
          // once instead of waiting.
          def= new GeneXus.Data.NTier.ADO.CursorDef[] {
-             new GeneXus.Data.NTier.ADO.CursorDef("ROLEAPPPRM2", "SELECT T1.AppPrmName, T2.AppPrmName, T1.AppPrmGUID, T1.AppId, T1.RoleId, T1.RepId, T1.RoleAppPrmToken FROM (RoleAppPrm T1 INNER JOIN AppPermission T2 ON T2.RepId = T1.RepId AND T2.AppId = T1.AppId AND T2.AppPrmGUID = T1.AppPrmGUID) ORDER BY T1.RepId, T1.RoleId, T1.AppId, T1.AppPrmGUID, T1.RoleAppPrmToken  FOR UPDATE OF T1.AppPrmName NOWAIT", true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,parmsArray,1, GxCacheFrequency.OFF ,true,false )
-             ,new GeneXus.Data.NTier.ADO.CursorDef("ROLEAPPPRM3", "UPDATE RoleAppPrm SET AppPrmName=:AppPrmName  WHERE RepId = :RepId AND RoleId = :RoleId AND AppId = :AppId AND AppPrmGUID = :AppPrmGUID AND RoleAppPrmToken = :RoleAppPrmToken", GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK,parmsarray_ROLEAPPPRM2 = new Object[]{
+             new GeneXus.Data.NTier.ADO.CursorDef("ROLEAPPPRM2", "SELECT T1.AppPrmName, T2.AppPrmName, T1.AppPrmGUID, T1.AppId, T1.RoleId, T1.RepId, T1.RoleAppPrmToken FROM (RoleAppPrm T1 INNER JOIN AppPermission T2 ON T2.RepId = T1.RepId AND T2.AppId = T1.AppId AND T2.AppPrmGUID = T1.AppPrmGUID) ORDER BY T1.RepId, T1.RoleId, T1.AppId, T1.AppPrmGUID, T1.RoleAppPrmToken  FOR UPDATE OF T1.AppPrmName NOWAIT", true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,prmROLEAPPPRM2,1, GxCacheFrequency.OFF ,true,false )
+             ,new GeneXus.Data.NTier.ADO.CursorDef("ROLEAPPPRM3", "UPDATE RoleAppPrm SET AppPrmName=:AppPrmName  WHERE RepId = :RepId AND RoleId = :RoleId AND AppId = :AppId AND AppPrmGUID = :AppPrmGUID AND RoleAppPrmToken = :RoleAppPrmToken", GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK,new Object[]{
                new ParDef("AppPrmName",GXType.VarChar,254,0){ChkEmpty=true}
                ,new ParDef("RepId",GXType.Int32,9,0)
                ,new ParDef("RoleId",GXType.Number,12,0)
