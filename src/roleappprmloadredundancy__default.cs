@@ -46,16 +46,15 @@ namespace Jalnora.Security.API {
       switch ( cursor )
       {
             case 0 :
-               dynamic buffers = buf;
                // Column 1 is the copy kept on the role row and column 2 is the permission's own
                // name; the caller compares the two before writing.
-               buffers[0][0] = rslt.getString(1, 254);
-               buffers[1][0] = rslt.getString(2, 254);
-               buffers[2][0] = rslt.getString(3, 40);
-               buffers[3][0] = rslt.getLong(4);
-               buffers[4][0] = rslt.getLong(5);
-               buffers[5][0] = rslt.getInt(6);
-               buffers[6][0] = rslt.getString(7, 254);
+               ((string[]) buf[0])[0] = rslt.getString(1, 254);
+               ((string[]) buf[1])[0] = rslt.getString(2, 254);
+               ((string[]) buf[2])[0] = rslt.getString(3, 40);
+               ((long[]) buf[3])[0] = rslt.getLong(4);
+               ((long[]) buf[4])[0] = rslt.getLong(5);
+               ((int[]) buf[5])[0] = rslt.getInt(6);
+               ((string[]) buf[6])[0] = rslt.getString(7, 254);
                return;
       }
     }
